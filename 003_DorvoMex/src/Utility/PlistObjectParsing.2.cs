@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
-using Tornemex.Tornemex.CreatorKit.Data;
-using Tornemex.Tornemex.CreatorKit.Data.Plist;
 using TornemexMeWPF.Utility;
 using DorvoMex.Data.Plist;
 

@@ -1,7 +1,7 @@
 using DorvoMex.Data.Plist;
-using DorvoMex.Services;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Media.Animation;
 using TornemexMeWPF.Utility;
@@ -10,17 +10,6 @@ namespace DorvoMex.Utility
 {
     public partial class PlistObjectParsing
     {
-        public List<String> fileNameJPG { get; set; }
-        public List<String> fileNameMP3 { get; set; }
-
-        public List<String> fileNameMP4 { get; set; }
-
-        public List<String> fileNameMOV { get; set; }
-
-        public List<String> fileNamePNG { get; set; }
-
-        public List<String> fileNameAVI { get; set; }
-
         /// <summary>
         /// Typed as Object, so readers must cast it before using it as a number.
         /// </summary>
@@ -38,6 +27,23 @@ namespace DorvoMex.Utility
         public PlistObjectParsing(TornemexMeWPF.Utility.PlistParsing pl) {
             plParsing = pl;
             Parsing();
+        }
+
+        /// <summary>
+        /// Reads the book-wide values: the page names in the numeric order of the keys of
+        /// "Pages", the table-of-contents page and the page count.
+        /// </summary>
+        public void Parsing()
+        {
+            PlistParsing pages = plParsing["Pages"];
+            listIndexPageName = new List<String>();
+            foreach (KeyValuePair<string, object> page in pages.OrderBy(p => int.Parse(p.Key)))
+            {
+                PlistParsing content = (PlistParsing)page.Value;
+                listIndexPageName.Add(content.ContainsKey("PageName") ? content["PageName"] : content["pageName"]);
+            }
+            tocPage = plParsing["TableOfContentPageName"];
+            totalpage = listIndexPageName.Count;
         }
 
     }

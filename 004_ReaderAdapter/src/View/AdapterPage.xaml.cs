@@ -12,14 +12,14 @@ using DorvoMex.Model;
 using DorvoMex.View;
 using DorvoMex.Utility;
 using System.Threading;
-using OokbeePortable.Ookbee.Model;
+using TornemexPortable.Tornemex.Model;
 using System.IO;
 using DorvoMex.Data.Plist;
 using DorvoMex.Controller;
-using OokbeeMeWPF.Utility;
+using TornemexMeWPF.Utility;
 using System.Text;
-using OokbeePortable.Ookbee.Framework;
-using TKParkService.LibraryService;
+using TornemexPortable.Tornemex.Framework;
+using DallaRixService.LibraryService;
 using ReaderAdapter.Controller;
 using ReaderAdapter.Utility;
 
@@ -156,6 +156,7 @@ namespace ReaderAdapter.View
                                         // Subscribed before Show so a close during startup still
                                         // reaches the sync-back logic.
                                         _readerPage.Reader_Close += _readerPage_Reader_Close;
+                                        _readerPage.Reader_Progress += _readerPage_Reader_Progress;
                                         _readerPage.Show();
                                     }));
                             }
@@ -448,6 +449,7 @@ namespace ReaderAdapter.View
                                     if (plObj != null && plObj.plParsing != null && plObj.listIndexPageName != null && plObj.listIndexPageName.Count >= resultPDFAssets.data.items.Count)
                                     {
                                         var pdfs = resultPDFAssets.data.items;
+                                        readerInfo.listPdfModelSingle = new List<PdfModel>();
                                         readerInfo.listPdfModelDouble = new List<PdfModel>();
                                         int i = 0;
                                         // ME pages are sorted numerically by contentId, with the
@@ -510,19 +512,19 @@ namespace ReaderAdapter.View
                     else
                         if (initialObject.appCodeTypeInfo == ReaderModel.APPCODE_TYPE.TK_READER)
                         {
-                            if (initialObject.serviceTKParkService != null)
+                            if (initialObject.serviceDallaRixService != null)
                             {
                                 this.SetTextIntermidate(string.Format("initializing : plist asset downloading..."));
                                 // The TK Park calls are synchronous and block the current thread
                                 // until the service answers.
-                                TKParkService.LibraryService.FileInfo[] collectionPliist = TkParkLibraryController.LoadPLIST(initialObject.serviceTKParkService, initialObject.code);
+                                DallaRixService.LibraryService.FileInfo[] collectionPliist = DallaRixLibraryController.LoadPLIST(initialObject.serviceDallaRixService, initialObject.code);
                                 this.SetTextIntermidate(string.Format("initializing : pdf asset downloading..."));
                                 // _isSample is passed through, so the service decides whether the
                                 // full book or a sample is returned.
-                                TKParkService.LibraryService.FileInfo[] collection = TkParkLibraryController.LoadBook(initialObject.serviceTKParkService, initialObject.code, this._isSample);
+                                DallaRixService.LibraryService.FileInfo[] collection = DallaRixLibraryController.LoadBook(initialObject.serviceDallaRixService, initialObject.code, this._isSample);
                                 if (collectionPliist != null && collectionPliist.Count() > 0 && collection != null)
                                 {
-                                    TKParkService.LibraryService.FileInfo fileInfoCollectionPlist = collectionPliist.FirstOrDefault();
+                                    DallaRixService.LibraryService.FileInfo fileInfoCollectionPlist = collectionPliist.FirstOrDefault();
                                     readerInfo.plistUrl = fileInfoCollectionPlist.PrimaryUrl;
                                     this.SetTextIntermidate(string.Format("initializing : plist downloading..."));
                                     readerInfo.plistPath = await SetPlistAsync(initialObject.code, readerInfo.plistUrl);
@@ -530,7 +532,7 @@ namespace ReaderAdapter.View
                                     PlistObjectParsing plObj = GetPlist(readerInfo.plistPath);
                                     // Unlike the other branches, plParsing is not checked here.
                                     // Only the page-name count guards the indexing.
-                                    if (plObj != null && plObj.listIndexPageName != null && plObj.listIndexPageName.Count >= collection.Count<TKParkService.LibraryService.FileInfo>())
+                                    if (plObj != null && plObj.listIndexPageName != null && plObj.listIndexPageName.Count >= collection.Count<DallaRixService.LibraryService.FileInfo>())
                                     {
                                         readerInfo.listPdfModelSingle = new List<PdfModel>();
                                         readerInfo.listPdfModelDouble = new List<PdfModel>();
@@ -700,6 +702,7 @@ namespace ReaderAdapter.View
                                     if (_pl != null && _plObj != null && _plObj.listIndexPageName != null && _plObj.listIndexPageName.Count >= resultPDFAssets.data.items.Count)
                                     {
                                         var pdfs = resultPDFAssets.data.items;
+                                        _readerInfo.listPdfModelSingle = new List<PdfModel>();
                                         _readerInfo.listPdfModelDouble = new List<PdfModel>();
                                         int i = 0;
                                         foreach (GetMeMagazineContentObject.GetMeMagazineContentItem item in pdfs.OrderBy(s => int.Parse(s.contentId.ToString())))
@@ -756,18 +759,18 @@ namespace ReaderAdapter.View
                     else
                         if (this._initializeObject.appCodeTypeInfo == ReaderModel.APPCODE_TYPE.TK_READER)
                         {
-                            if (_initializeObject.serviceTKParkService != null)
+                            if (_initializeObject.serviceDallaRixService != null)
                             {
-                                TKParkService.LibraryService.FileInfo[] collectionPliist = TkParkLibraryController.LoadPLIST(_initializeObject.serviceTKParkService, _code);
-                                TKParkService.LibraryService.FileInfo[] collection = TkParkLibraryController.LoadBook(_initializeObject.serviceTKParkService, _code, this._isSample);
+                                DallaRixService.LibraryService.FileInfo[] collectionPliist = DallaRixLibraryController.LoadPLIST(_initializeObject.serviceDallaRixService, _code);
+                                DallaRixService.LibraryService.FileInfo[] collection = DallaRixLibraryController.LoadBook(_initializeObject.serviceDallaRixService, _code, this._isSample);
                                 if (collectionPliist != null && collectionPliist.Count() > 0 && collection != null)
                                 {
-                                    TKParkService.LibraryService.FileInfo fileInfoCollectionPlist = collectionPliist.FirstOrDefault();
+                                    DallaRixService.LibraryService.FileInfo fileInfoCollectionPlist = collectionPliist.FirstOrDefault();
                                     this._readerInfo.plistUrl = fileInfoCollectionPlist.PrimaryUrl;
                                     // This branch ignores the return code. A plist failure only
                                     // shows up as null _pl or _plObj, which skips the build.
                                     await this.SetPlistBackgroundAsync();
-                                    if (_pl != null && _plObj != null && _plObj.listIndexPageName != null && _plObj.listIndexPageName.Count >= collection.Count<TKParkService.LibraryService.FileInfo>())
+                                    if (_pl != null && _plObj != null && _plObj.listIndexPageName != null && _plObj.listIndexPageName.Count >= collection.Count<DallaRixService.LibraryService.FileInfo>())
                                     {
                                         _readerInfo.listPdfModelSingle = new List<PdfModel>();
                                         _readerInfo.listPdfModelDouble = new List<PdfModel>();
@@ -1056,7 +1059,7 @@ namespace ReaderAdapter.View
                 {
                     list = new List<DownloadModel>();
 
-                    List<OokbeePortable.Ookbee.Model.AssetRequest> assetsRequest = new List<OokbeePortable.Ookbee.Model.AssetRequest>();
+                    List<TornemexPortable.Tornemex.Model.AssetRequest> assetsRequest = new List<TornemexPortable.Tornemex.Model.AssetRequest>();
                     foreach (PdfModel item in listPdfModelSingle)
                     {
                         // The plist widget lookup uses zero-based page keys, while pageIndex is
@@ -1064,9 +1067,9 @@ namespace ReaderAdapter.View
                         var page = plObj.GetWidgetContentinPage((item.pageIndex - 1).ToString());
                         // GetAssetFile is read after selecting each page, and its requests are
                         // appended in page order.
-                        List<OokbeePortable.Ookbee.Model.AssetRequest> assetFiles = plObj.GetAssetFile();
+                        List<TornemexPortable.Tornemex.Model.AssetRequest> assetFiles = plObj.GetAssetFile();
                         if (assetFiles != null && assetFiles.Count > 0)
-                            foreach (OokbeePortable.Ookbee.Model.AssetRequest assets in assetFiles)
+                            foreach (TornemexPortable.Tornemex.Model.AssetRequest assets in assetFiles)
                             {
                                 assetsRequest.Add(assets);
                             }
@@ -1077,7 +1080,7 @@ namespace ReaderAdapter.View
                         {
                             if (initialObject.serviceRed != null)
                             {
-                                OokbeePortable.Ookbee.Model.FileInfo fileInfo = await initialObject.serviceRed.GetAssetFiles(initialObject.code, assetsRequest);
+                                TornemexPortable.Tornemex.Model.FileInfo fileInfo = await initialObject.serviceRed.GetAssetFiles(initialObject.code, assetsRequest);
                                 if (fileInfo != null && fileInfo.d != null && fileInfo.d.Count > 0)
                                 {
                                     foreach (FileInfoObject item in fileInfo.d)
@@ -1121,15 +1124,15 @@ namespace ReaderAdapter.View
                             else
                                 if (initialObject.appCodeTypeInfo == ReaderModel.APPCODE_TYPE.TK_READER)
                                 {
-                                    if (initialObject.serviceTKParkService != null)
+                                    if (initialObject.serviceDallaRixService != null)
                                     {
-                                        var listAssetRequest = new List<TKParkService.LibraryService.RequestAssetInfo>();
+                                        var listAssetRequest = new List<DallaRixService.LibraryService.RequestAssetInfo>();
                                         foreach (var assets in assetsRequest)
                                         {
                                             // Portable asset requests are converted to the TK Park
                                             // service types. Type and extension enums go through
                                             // ObEnumConvert.
-                                            listAssetRequest.Add(new TKParkService.LibraryService.RequestAssetInfo()
+                                            listAssetRequest.Add(new DallaRixService.LibraryService.RequestAssetInfo()
                                                 {
                                                     FileIds = assets.FileIds.ToArray(),
                                                     FileIdType = ObEnumConvert.ObAssetTypeToTkAssetType(assets.FileIdType),
@@ -1139,10 +1142,10 @@ namespace ReaderAdapter.View
                                                     Width = assets.Width
                                                 });
                                         }
-                                        TKParkService.LibraryService.FileInfo[] fileInfo = initialObject.serviceTKParkService.GetAssetFiles(initialObject.code, listAssetRequest.ToArray(), null);
+                                        DallaRixService.LibraryService.FileInfo[] fileInfo = initialObject.serviceDallaRixService.GetAssetFiles(initialObject.code, listAssetRequest.ToArray(), null);
                                         if (fileInfo != null && fileInfo.Count() > 0)
                                         {
-                                            foreach (TKParkService.LibraryService.FileInfo item in fileInfo)
+                                            foreach (DallaRixService.LibraryService.FileInfo item in fileInfo)
                                             {
                                                 list.Add(new DownloadModel()
                                                 {
@@ -1287,7 +1290,7 @@ namespace ReaderAdapter.View
                         Stream stream = new MemoryStream(Encoding.UTF8.GetBytes(dataRaw));
                         if (stream != null && stream.Length > 0)
                         {
-                            PlistParsing pl = new OokbeeMeWPF.Utility.PlistParsing(stream);
+                            PlistParsing pl = new TornemexMeWPF.Utility.PlistParsing(stream);
                             PlistObjectParsing plObj = new PlistObjectParsing(pl);
                             dataRaw = null;
                             stream.Dispose();
@@ -1371,7 +1374,7 @@ namespace ReaderAdapter.View
                         {
                             if (_initializeObject.serviceRed != null)
                             {
-                                OokbeePortable.Ookbee.Model.GetLastestPageObject data = await _initializeObject.serviceRed.GetLastestPage(_initializeObject.userId, _code);
+                                TornemexPortable.Tornemex.Model.GetLastestPageObject data = await _initializeObject.serviceRed.GetLastestPage(_initializeObject.userId, _code);
                                 if (data != null && data.data != null && data.data.lastPageIndex != null)
                                 {
                                     // The comparison is by string, so the server value must match
@@ -1414,7 +1417,7 @@ namespace ReaderAdapter.View
                         {
                             if (initializeObject.serviceRed != null)
                             {
-                                OokbeePortable.Ookbee.Model.GetBookmarkObject data = await initializeObject.serviceRed.GetBookmark(initializeObject.userId, initializeObject.code);
+                                TornemexPortable.Tornemex.Model.GetBookmarkObject data = await initializeObject.serviceRed.GetBookmark(initializeObject.userId, initializeObject.code);
                                 if (data != null && data.data != null && data.data.items != null && data.data.items.Count > 0)
                                 {
                                     // Sorting newest first means the first item of each page group
@@ -1509,7 +1512,7 @@ namespace ReaderAdapter.View
                             {
                                 if (_initializeObject.serviceRed != null)
                                 {
-                                    OokbeePortable.Ookbee.Model.GetBookmarkObject data = await _initializeObject.serviceRed.GetBookmark(_initializeObject.userId, _initializeObject.code);
+                                    TornemexPortable.Tornemex.Model.GetBookmarkObject data = await _initializeObject.serviceRed.GetBookmark(_initializeObject.userId, _initializeObject.code);
                                     if (data != null && data.data != null && data.data.items != null && data.data.items.Count > 0)
                                     {
                                         var queryOrder = from o in data.data.items orderby DateTime.Parse(o.syncLastDate) descending select o;
@@ -1557,7 +1560,7 @@ namespace ReaderAdapter.View
         /// Sends the current page for PREVIEW only and returns the service status. Returns null
         /// offline, for other types, or on error.
         /// </summary>
-        private async Task<OokbeeReturnStatusObject> UpdateLastPageAsync(ReaderModel readerModel)
+        private async Task<TornemexReturnStatusObject> UpdateLastPageAsync(ReaderModel readerModel)
         {
             try
             {
@@ -1569,7 +1572,7 @@ namespace ReaderAdapter.View
                         {
                             if (_initializeObject.serviceRed != null)
                             {
-                                OokbeePortable.Ookbee.Model.OokbeeReturnStatusObject data = await _initializeObject.serviceRed.SetLastestPage(readerModel.userId, readerModel.code, readerModel.recentObject.type, readerModel.recentObject.currentpage.ToString());
+                                TornemexPortable.Tornemex.Model.TornemexReturnStatusObject data = await _initializeObject.serviceRed.SetLastestPage(readerModel.userId, readerModel.code, readerModel.recentObject.type, readerModel.recentObject.currentpage.ToString());
                                 return data;
                             }
                         }
