@@ -36,6 +36,16 @@ namespace TornemexPortable.Tornemex.Framework
             File.WriteAllText(_path, JsonConvert.SerializeObject(users, Formatting.Indented));
         }
 
+        /// <summary>The state of one user's book in users, or null when none is kept.</summary>
+        public static SyncBook Find(Dictionary<string, Dictionary<string, SyncBook>> users, string userId, string code)
+        {
+            Dictionary<string, SyncBook> books;
+            SyncBook book = null;
+            if (users.TryGetValue(userId, out books))
+                books.TryGetValue(code, out book);
+            return book;
+        }
+
         /// <summary>The state of one user's book in users, added when missing.</summary>
         public static SyncBook Book(Dictionary<string, Dictionary<string, SyncBook>> users, string userId, string code)
         {

@@ -83,11 +83,7 @@ namespace TornemexPortable.Tornemex.Framework
         {
             return Answer(() =>
             {
-                var users = _store.Read();
-                Dictionary<string, SyncBook> books;
-                SyncBook book = null;
-                if (users.TryGetValue(userId, out books))
-                    books.TryGetValue(code, out book);
+                SyncBook book = SyncStore.Find(_store.Read(), userId, code);
                 return new GetLastestPageObject { data = new GetLastestPageData { lastPageIndex = book?.lastPageIndex } };
             });
         }
@@ -108,11 +104,7 @@ namespace TornemexPortable.Tornemex.Framework
         {
             return Answer(() =>
             {
-                var users = _store.Read();
-                Dictionary<string, SyncBook> books;
-                SyncBook book = null;
-                if (users.TryGetValue(userId, out books))
-                    books.TryGetValue(code, out book);
+                SyncBook book = SyncStore.Find(_store.Read(), userId, code);
                 return new GetBookmarkObject { data = new GetBookmarkData { items = book?.bookmarks ?? new List<GetBookmarkObjectItem>() } };
             });
         }
