@@ -3,6 +3,7 @@ using System.Configuration;
 using System.IO;
 using System.Windows;
 using DallaRixService.LibraryService;
+using DorvoMex.Controller;
 using DorvoMex.Model;
 using ReaderAdapter.Model;
 using ReaderAdapter.View;
@@ -16,10 +17,11 @@ namespace ReaderAdapter
     public partial class App : Application
     {
         /// <summary>
-        /// ReaderAdapter.exe CODE [PREVIEW|ME_READER|TK_READER] [USERID] [book|magazine] opens a
-        /// book through the library service of that type (PREVIEW, no user and book by default).
-        /// The library folder, its address and whether the reader runs in a process of its own
-        /// come from App.config.
+        /// ReaderAdapter.exe CODE [PREVIEW|ME_READER|TK_READER] [USERID] [book|magazine] [TITLE] [sample]
+        /// opens a book through the library service of that type (PREVIEW, no user and book by default),
+        /// under TITLE, and only its sample when the last word is sample. A book opened before keeps
+        /// the page, page mode, filter and bookmarks saved in its readerInfo.txt. The library folder,
+        /// its address and whether the reader runs in a process of its own come from App.config.
         /// </summary>
         private void Application_Startup(object sender, StartupEventArgs e)
         {
@@ -42,7 +44,10 @@ namespace ReaderAdapter
                 AdapterPage adapterPage = new AdapterPage();
                 adapterPage.isAttachProcess = bool.Parse(ConfigurationManager.AppSettings["AttachProcess"]);
                 adapterPage.Show();
-                adapterPage.SetInitialize(initializeObject, null, null, e.Args.Length > 3 ? e.Args[3] : "book");
+                ReaderModel readerInfo = ReaderController.IsInfoExist(initializeObject.code, "readerInfo.txt")
+                    ? ReaderController.ReadFileInfo<ReaderModel>(initializeObject.code, "readerInfo.txt") : new ReaderModel();
+                adapterPage.SetInitialize(initializeObject, readerInfo.recentObject, readerInfo.bookmarkObject, e.Args.Length > 3 ? e.Args[3] : "book",
+                    e.Args.Length > 4 ? e.Args[4] : null, e.Args.Length > 5 && e.Args[5] == "sample");
             }
             catch (Exception ex)
             {

@@ -33,7 +33,7 @@ namespace BookLibrary
 
         public bool Exists => Directory.Exists(_folder);
 
-        /// <summary>The page PDFs of the book folder, ordered by the number in their names.</summary>
+        /// <summary>The page PDFs of the book folder, ordered by the last number in their names.</summary>
         public List<string> PageFiles()
         {
             if (!Exists)
@@ -47,7 +47,7 @@ namespace BookLibrary
 
         private static long NumberIn(string name)
         {
-            Match m = Regex.Match(name, @"\d+");
+            Match m = Regex.Match(name, @"\d+", RegexOptions.RightToLeft);
             return m.Success ? long.Parse(m.Value) : long.MaxValue;
         }
 

@@ -1,6 +1,6 @@
 // Stand-in for the outside MuPDFLib assembly: MuPDF, a PDF page renderer, handing the work to the Docnet.Core
-// package (pdfium). Rotation, rotateLandscapePages, convertToLetter, maxSize and AntiAlias are accepted and
-// ignored: pdfium always anti-aliases, and the one caller passes 0/false for the rest.
+// package (pdfium). The rotation, the two flags, the number and AntiAlias are accepted and ignored: pdfium
+// always anti-aliases, and the one caller passes 0, false, false and 0 for the rest.
 using System;
 using System.Windows;
 using System.Windows.Media;
@@ -44,11 +44,12 @@ namespace MuPDFLib
         }
 
         /// <summary>
-        /// The current page at width x height pixels, on white, as a frozen Bgra32 bitmap (so a bitmap rendered
-        /// on a worker thread can be shown on the UI thread).
+        /// The current page, with its annotations, scaled to width x height pixels (give or take the pixel pdfium
+        /// rounds), on white, as a frozen Bgra32 bitmap (so a bitmap rendered on a worker thread can be shown on
+        /// the UI thread).
         /// </summary>
         public WriteableBitmap GetWriteableBitmap(int width, int height, float dpiX, float dpiY, int rotation,
-            RenderType type, bool rotateLandscapePages, bool convertToLetter, int maxSize)
+            RenderType type, bool flag1, bool flag2, int number)
         {
             double scale = Math.Max(width / Width, height / Height);
             byte[] pixels;
@@ -58,7 +59,7 @@ namespace MuPDFLib
             {
                 rw = page.GetPageWidth();
                 rh = page.GetPageHeight();
-                pixels = page.GetImage();
+                pixels = page.GetImage(RenderFlags.RenderAnnotations);
             }
 
             // pdfium leaves the page transparent where nothing is drawn: lay the straight-alpha pixels on white.
@@ -70,9 +71,8 @@ namespace MuPDFLib
                 pixels[i + 3] = 255;
             }
 
-            // The scaled size may differ from the asked one by a rounding pixel: copy the overlap.
-            var bitmap = new WriteableBitmap(width, height, dpiX, dpiY, PixelFormats.Bgra32, null);
-            bitmap.WritePixels(new Int32Rect(0, 0, Math.Min(width, rw), Math.Min(height, rh)), pixels, rw * 4, 0);
+            var bitmap = new WriteableBitmap(rw, rh, dpiX, dpiY, PixelFormats.Bgra32, null);
+            bitmap.WritePixels(new Int32Rect(0, 0, rw, rh), pixels, rw * 4, 0);
             bitmap.Freeze();
             return bitmap;
         }

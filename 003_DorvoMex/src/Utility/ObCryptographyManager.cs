@@ -26,17 +26,17 @@ namespace DorvoMex.Utility
         }
 
         /// <summary>
-        /// Reads an encrypted image file; a width or height above 0 decodes it to that size.
+        /// Reads an encrypted image file; a height (else a width) above 0 decodes it to that side, keeping its shape.
         /// </summary>
         public BitmapImage DecryptBitmapImage(string path, int width, int height)
         {
             BitmapImage bitmap = new BitmapImage();
             bitmap.BeginInit();
             bitmap.CacheOption = BitmapCacheOption.OnLoad;
-            if (width > 0)
-                bitmap.DecodePixelWidth = width;
             if (height > 0)
                 bitmap.DecodePixelHeight = height;
+            else if (width > 0)
+                bitmap.DecodePixelWidth = width;
             bitmap.StreamSource = new MemoryStream(DecryptFile(File.ReadAllBytes(path), ObHardwareManager.Value()));
             bitmap.EndInit();
             bitmap.Freeze();
