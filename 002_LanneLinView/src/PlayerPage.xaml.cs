@@ -23,6 +23,7 @@ namespace LanneLin.View
     {
         private MEDIA_STATE mediaState = MEDIA_STATE.NONE;
         private bool isTickSlider = false;
+        private System.Windows.Threading.DispatcherTimer _Timer;
 
         public PlayerPage()
         {
@@ -41,7 +42,10 @@ namespace LanneLin.View
 
         void PlayerPage_Closed(object sender, EventArgs e)
         {
-            // The element is stopped and its source released before the field is dropped.
+            // The slider timer is stopped, and the element stopped and its source released before
+            // the field is dropped.
+            if (_Timer != null)
+                _Timer.Stop();
             this.mediaElement.Stop();
             this.mediaElement.Source = null;
             mediaElement = null;
@@ -122,14 +126,16 @@ namespace LanneLin.View
                 // The slider works in milliseconds, the same unit as Position; a 2:30 clip gives a
                 // Maximum of 150000.
                 this.slider.Maximum = this.mediaElement.NaturalDuration.TimeSpan.TotalMilliseconds;
-                //Initial Timer
-                System.Windows.Threading.DispatcherTimer _Timer = new System.Windows.Threading.DispatcherTimer();
+                //Initial Timer, one per window: the timer of an earlier source is stopped first
+                if (_Timer != null)
+                    _Timer.Stop();
+                _Timer = new System.Windows.Threading.DispatcherTimer();
                 // The slider follows playback at most once per second.
                 _Timer.Interval = new TimeSpan(0, 0, 0, 1);
                 _Timer.Tick += (param0, param1) =>
                 {
-                    // The Closed handler sets mediaElement to null while this timer keeps running,
-                    // so ticks after closing do nothing.
+                    // The Closed handler stops this timer and sets mediaElement to null, so a tick
+                    // still queued at closing does nothing.
                     if (mediaElement != null)
                     {
                         this.slider.Value = this.mediaElement.Position.TotalMilliseconds;

@@ -771,10 +771,9 @@ namespace DorvoMex.FenmeFen
                             {
                                 if (emailLinkWidget != null)
                                 {
-                                    // The recipient, subject and body are inserted into the mailto
-                                    // URI as they stand, and the URI is opened with the default
-                                    // mail handler.
-                                    string mailTo = string.Format("mailto:{0}?subject={1}&body={2}", emailLinkWidget.Recipient, emailLinkWidget.Subject, emailLinkWidget.Body);
+                                    // The subject and body are escaped into the mailto URI, and the
+                                    // URI is opened with the default mail handler.
+                                    string mailTo = string.Format("mailto:{0}?subject={1}&body={2}", emailLinkWidget.Recipient, Uri.EscapeDataString(emailLinkWidget.Subject ?? ""), Uri.EscapeDataString(emailLinkWidget.Body ?? ""));
                                     Process.Start(mailTo);
                                 }
                             };

@@ -18,6 +18,12 @@ namespace DorvoMex.Utility
     {
         int LIMIT_DOWNLOAD;
 
+        // A failing download, or a preview that will not save, is tried this many times in all,
+        // with RETRY_DELAY milliseconds before each new download attempt.
+        public const int ATTEMPT_LIMIT = 3;
+
+        public const int RETRY_DELAY = 1000;
+
         public event EventHandler FirstPage_Complete;
 
         public event EventHandler Progress;
@@ -43,6 +49,8 @@ namespace DorvoMex.Utility
         public bool isComplete;
 
         private int _progress;
+
+        private readonly object _progressLock = new object();
 
         private ManualResetEventSlim _finished = new ManualResetEventSlim(false);
 
@@ -89,7 +97,7 @@ namespace DorvoMex.Utility
                 MessageBox.Show(ex.Message);
             }
             // Null means the request failed or the body was empty. Callers treat null as a reason
-            // to try again.
+            // to try again, up to ATTEMPT_LIMIT attempts in all.
             return null;
         }
 
@@ -103,9 +111,8 @@ namespace DorvoMex.Utility
                 isComplete = false;
                 _crypt = new ObCryptographyManager();
                 _ioManager = new ObIOManager();
-                // The counter starts at 1 here but at 0 in DownloadSemaphoreSlim. With 10 items, 9
-                // updates already give 10 * 100 / 10 = 100 percent.
-                _progress = 1;
+                // The counter starts at 0, so 100 percent comes with the last item's update.
+                _progress = 0;
 
                 // The publication folder is created under the process's current directory, before
                 // any file is written into it.
@@ -171,13 +178,16 @@ namespace DorvoMex.Utility
 
 
                 byte[] data = null;
+                int attempt = 0;
 
-                // DownloadHttpClientAsync returns null on any failure, so this loop keeps retrying
-                // the same URL with no delay and no attempt limit until bytes arrive.
-                while (data == null)
+                // DownloadHttpClientAsync returns null on any failure, so this loop tries the same
+                // URL again, a second apart, until bytes arrive or ATTEMPT_LIMIT attempts failed.
+                while (data == null && attempt < ATTEMPT_LIMIT)
                 {
                     try
                     {
+                        if (attempt++ > 0)
+                            await Task.Delay(RETRY_DELAY);
                         data = await DownloadHttpClientAsync(item.url);
 
                         if (data != null)
@@ -270,11 +280,14 @@ namespace DorvoMex.Utility
 
 
                             byte[] data = null;
+                            int attempt = 0;
 
-                            while (data == null)
+                            while (data == null && attempt < ATTEMPT_LIMIT)
                             {
                                 try
                                 {
+                                    if (attempt++ > 0)
+                                        await Task.Delay(RETRY_DELAY);
                                     data = await DownloadHttpClientAsync(item.url);
 
                                     if (data != null)
@@ -292,8 +305,14 @@ namespace DorvoMex.Utility
                                 }
                                 catch (Exception)
                                 {
+                                    // The file could not be written: the item ends here.
+                                    data = null;
+                                    break;
                                 }
                             }
+                            // A failed item gives back the slot that UpdateProgress would have.
+                            if (data == null)
+                                _throttler.Release();
                             //caching on low end device
                             data = null;
                             GC.WaitForPendingFinalizers();
@@ -317,7 +336,7 @@ namespace DorvoMex.Utility
         {
         }
 
-        async Task GetPdfAsync(string url, string fileName)
+        async Task GetPdfAsync(string url, string fileName, int attempt = 1)
         {
             try
             {
@@ -354,14 +373,20 @@ namespace DorvoMex.Utility
                     }
                     else
                     {
-                        // A failed or empty response retries by calling this method again, with no
-                        // limit on the number of attempts.
-                        await GetPdfAsync(url, fileName);
+                        // A failed or empty response gives its slot back and, up to ATTEMPT_LIMIT
+                        // attempts, retries by calling this method again, which takes a slot anew.
+                        _throttler.Release();
+                        if (attempt < ATTEMPT_LIMIT)
+                        {
+                            await Task.Delay(RETRY_DELAY);
+                            await GetPdfAsync(url, fileName, attempt + 1);
+                        }
                     }
                 }
             }
             catch (HttpRequestException)
             {
+                _throttler.Release();
                 System.Diagnostics.Debug.WriteLine("Error: GetPdfAsync");
             }
         }
@@ -371,8 +396,10 @@ namespace DorvoMex.Utility
             try
             {
                 var saveStatus = false;
-                // Render and save are repeated until the JPEG save reports success.
-                while (!saveStatus)
+                int attempt = 0;
+                // Render and save are repeated until the JPEG save reports success, at most
+                // ATTEMPT_LIMIT times.
+                while (!saveStatus && attempt++ < ATTEMPT_LIMIT)
                 {
                     ObRenderPdf renderPdf = new ObRenderPdf();
                     renderPdf.InitializeDoc(path);
@@ -397,27 +424,32 @@ namespace DorvoMex.Utility
             {
                 if (_listDownload != null)
                 {
-                    _progress++;
-                    System.Diagnostics.Debug.WriteLine("Progress " + _progress);
-                    //Update Progress
-                    var progressHandler = Progress;
-                    if (progressHandler != null)
+                    // Parallel items finish together, so the counter, its reset and isComplete
+                    // change under one lock.
+                    lock (_progressLock)
                     {
-                        // Integer percentage of items reported so far. For example, 5 of 40 gives
-                        // 5 * 100 / 40 = 12. An empty list would divide by zero, which the catch
-                        // below turns into a message box.
-                        int percent = _progress * 100 / (_listDownload.Count);
-                        if (!isComplete)
+                        _progress++;
+                        System.Diagnostics.Debug.WriteLine("Progress " + _progress);
+                        //Update Progress
+                        var progressHandler = Progress;
+                        if (progressHandler != null)
                         {
-                            // Once the percentage reaches 100, the counter goes back to 0 and
-                            // isComplete blocks any further Progress events until a new download
-                            // run resets it.
-                            if (percent >= 100)
+                            // Integer percentage of items reported so far. For example, 5 of 40
+                            // gives 5 * 100 / 40 = 12. An empty list would divide by zero, which
+                            // the catch below turns into a message box.
+                            int percent = _progress * 100 / (_listDownload.Count);
+                            if (!isComplete)
                             {
-                                _progress = 0;
-                                isComplete = true;
+                                // Once the percentage reaches 100, the counter goes back to 0 and
+                                // isComplete blocks any further Progress events until a new
+                                // download run resets it.
+                                if (percent >= 100)
+                                {
+                                    _progress = 0;
+                                    isComplete = true;
+                                }
+                                progressHandler(percent, null);
                             }
-                            progressHandler(percent, null);
                         }
                     }
 
@@ -471,12 +503,14 @@ namespace DorvoMex.Utility
 
                     ThreadPool.QueueUserWorkItem(async (o) =>
                     {
+                        int index = 0;
+
                         async Task ProcesData()
                         {
                             try
                             {
                                 //Download First Page
-                                var pdfModel = _listPdfModel[_progress];
+                                var pdfModel = _listPdfModel[index];
 
                                 var fileName = String.Format("{0}\\{1}\\{2}", Environment.CurrentDirectory, _folderName, pdfModel.fileNamePageOne);
 
@@ -526,12 +560,12 @@ namespace DorvoMex.Utility
                             }
                         }
 
-                        // Pages are processed one after another in list order. Because
-                        // UpdateProgress resets _progress to 0 at 100 percent, the loop condition
-                        // is checked against that reset value.
-                        while (_progress < _listPdfModel.Count)
+                        // Pages are processed one after another in list order, each once; a page
+                        // that fails is not counted in the progress.
+                        while (index < _listPdfModel.Count)
                         {
                             await ProcesData();
+                            index++;
                         }
                     });
                 }

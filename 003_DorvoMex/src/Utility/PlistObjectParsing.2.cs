@@ -148,7 +148,8 @@ namespace DorvoMex.Utility
                 }
                 else
                 {
-                    widgets = null;
+                    // A page with no widgets, such as an empty page, gets an empty list.
+                    widgets = new List<dynamic>();
                 }
                 // Widgets are added in plist order, and that order is the order of
                 // pageContent.Widgets. A WidgetType that matches none of the branches below is

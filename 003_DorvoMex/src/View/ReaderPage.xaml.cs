@@ -480,11 +480,11 @@ namespace DorvoMex.View
         {
             try
             {
-                // At the bottom of a zoomed page this moves to the next page and resets the offset
-                // near the top. At the top with an upward delta it moves back and resets near the
-                // bottom. Offsets 1 and ScrollableHeight-1 keep the viewer just inside the edge,
-                // so one more wheel step is needed to trigger again.
-                if (svPage.VerticalOffset >= svPage.ScrollableHeight && indexScroll < scrollBarPage.Maximum)
+                // At the bottom of a zoomed page with a downward delta this moves to the next page
+                // and resets the offset near the top. At the top with an upward delta it moves back
+                // and resets near the bottom. Offsets 1 and ScrollableHeight-1 keep the viewer just
+                // inside the edge, so one more wheel step is needed to trigger again.
+                if (svPage.VerticalOffset >= svPage.ScrollableHeight && delta <= 0 && indexScroll < scrollBarPage.Maximum)
                 {
                     svPage.ScrollToVerticalOffset(1);
                     ScrollToView(delta);

@@ -862,9 +862,9 @@ namespace ReaderAdapter.View
                 readerInfo.recentObject.currentpage = await SyncLastPageAsync(readerInfo.recentObject.currentpage);
 
                 this.progressRing.SetTextIntermidate("initializing : Sync bookmark...");
-                // The result replaces any passed-in bookmarks, and it is null when the service
-                // returns nothing to merge.
-                readerInfo.bookmarkObject = await SyncBookmarkAsync(initialObject, bookmarkObject);
+                // The merged result replaces the passed-in bookmarks; when the service returns
+                // nothing to merge, the passed-in bookmarks are kept.
+                readerInfo.bookmarkObject = await SyncBookmarkAsync(initialObject, bookmarkObject) ?? bookmarkObject;
                 this.progressRing.SetTextIntermidate(string.Format("initializing : write file {0}", READER_INFO_NAME));
                 ReaderController.WriteFileInfo<ReaderModel>(readerInfo.code, readerInfo, READER_INFO_NAME);
                 return true;
@@ -973,8 +973,9 @@ namespace ReaderAdapter.View
                 {
                     ObDownloadManager dm = new ObDownloadManager();
                     bool status = false;
-                    // Retries until a download reports success. Each failure that throws is shown
-                    // to the user before the next attempt.
+                    int attempt = 0;
+                    // Retries until a download reports success, ATTEMPT_LIMIT times in all. Each
+                    // failure that throws is shown to the user before the next attempt.
                     do
                     {
                         try
@@ -989,8 +990,8 @@ namespace ReaderAdapter.View
                         {
                             MessageBox.Show(ex.Message);
                         }
-                    } while (!status);
-                    return true;
+                    } while (!status && ++attempt < ObDownloadManager.ATTEMPT_LIMIT);
+                    return status;
                 }
                 else
                     return true;
@@ -1192,11 +1193,14 @@ namespace ReaderAdapter.View
                         if (NetworkInterface.GetIsNetworkAvailable())
                         {
                             byte[] responeBytes = null;
-                            // Repeats until the download returns bytes. The text is stored
-                            // AES-encrypted with the key "PLIST", and the same key is used when it
-                            // is read back.
+                            int attempt = 0;
+                            // Repeats, a second apart, until the download returns bytes or
+                            // ATTEMPT_LIMIT attempts failed. The text is stored AES-encrypted with
+                            // the key "PLIST", and the same key is used when it is read back.
                             do
                             {
+                                if (attempt++ > 0)
+                                    await Task.Delay(ObDownloadManager.RETRY_DELAY);
                                 responeBytes = await ObDownloadManager.DownloadHttpClientAsync(pathDownload);
                                 if (responeBytes != null)
                                 {
@@ -1204,7 +1208,7 @@ namespace ReaderAdapter.View
                                     File.WriteAllText(_readerInfo.plistPath, dataRaw);
                                     dataRaw = null;
                                 }
-                            } while (responeBytes == null);
+                            } while (responeBytes == null && attempt < ObDownloadManager.ATTEMPT_LIMIT);
                             responeBytes = null;
                         }
                     }
@@ -1230,7 +1234,8 @@ namespace ReaderAdapter.View
 
         /// <summary>
         /// Downloads and encrypts the plist to &lt;cwd&gt;\&lt;code&gt;\&lt;code&gt;.plist and
-        /// returns that path. Returns null for an empty URL, when offline, or on error.
+        /// returns that path. Returns null for an empty URL, when offline, when every download
+        /// attempt failed, or on error.
         /// </summary>
         private static async Task<string> SetPlistAsync(string code, string plistUrlDownload)
         {
@@ -1251,8 +1256,11 @@ namespace ReaderAdapter.View
                         if (NetworkInterface.GetIsNetworkAvailable())
                         {
                             byte[] responeBytes = null;
+                            int attempt = 0;
                             do
                             {
+                                if (attempt++ > 0)
+                                    await Task.Delay(ObDownloadManager.RETRY_DELAY);
                                 responeBytes = await ObDownloadManager.DownloadHttpClientAsync(pathDownload);
                                 if (responeBytes != null)
                                 {
@@ -1260,7 +1268,9 @@ namespace ReaderAdapter.View
                                     File.WriteAllText(path, dataRaw);
                                     dataRaw = null;
                                 }
-                            } while (responeBytes == null);
+                            } while (responeBytes == null && attempt < ObDownloadManager.ATTEMPT_LIMIT);
+                            if (responeBytes == null)
+                                return null;
                             responeBytes = null;
                             return path;
                         }
@@ -1522,7 +1532,7 @@ namespace ReaderAdapter.View
                                             foreach (IGrouping<int, GetBookmarkObjectItem> item in queryGroup)
                                             {
                                                 var itemNew = item.FirstOrDefault();
-                                                var itemOld = bookmark.bookmarkCollection.Where(w => w.pageIndex == itemNew.pageIndex && w.bookmarkId == w.bookmarkId).FirstOrDefault();
+                                                var itemOld = bookmark.bookmarkCollection.Where(w => w.pageIndex == itemNew.pageIndex && w.bookmarkId == itemNew.bookMarkId).FirstOrDefault();
                                                 if (itemOld == null)
                                                 {
                                                     var returnStatus = await _initializeObject.serviceRed.DeleteBookmark(_initializeObject.userId, itemNew.bookMarkId.ToString());
